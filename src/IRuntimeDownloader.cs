@@ -1,0 +1,11 @@
+namespace Prestarter.Downloaders
+{
+    internal interface IRuntimeDownloader
+    {
+        void Download(string javaPath, IUIReporter reporter);
+
+        string GetName();
+
+        string GetDirectoryPrefix();
+    }
+}

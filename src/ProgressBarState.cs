@@ -1,0 +1,8 @@
+namespace Prestarter
+{
+    internal enum ProgressBarState
+    {
+        Progress,
+        Marqee
+    }
+}
