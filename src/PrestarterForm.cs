@@ -13,7 +13,6 @@ namespace Prestarter
         {
             this.Text = "Prestarter";
             this.ClientSize = new Size(400, 60);
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Controls.Add(this.statusLabel);
             this.Controls.Add(this.progressBar);
         }

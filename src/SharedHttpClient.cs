@@ -9,14 +9,9 @@ namespace Prestarter
     {
         private static readonly HttpClient Client = new HttpClient();
 
-        public static void Download(string url, Stream output, Action<double> progress)
-        {
-            Copy(url, output, progress, null);
-        }
-
         public static void DownloadWithHash(string url, string checksum, HashAlgorithm algorithm, Stream output, Action<double> progress)
         {
-            Copy(url, output, progress, algorithm);
+            Download(url, output, progress, algorithm);
             algorithm.TransformFinalBlock(new byte[0], 0, 0);
             var actual = BitConverter.ToString(algorithm.Hash).Replace("-", string.Empty).ToLowerInvariant();
 
@@ -26,7 +21,7 @@ namespace Prestarter
             }
         }
 
-        private static void Copy(string url, Stream output, Action<double> progress, HashAlgorithm algorithm)
+        public static void Download(string url, Stream output, Action<double> progress, HashAlgorithm algorithm = null)
         {
             using (var response = Client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).GetAwaiter().GetResult())
             {
