@@ -29,24 +29,30 @@ namespace Prestarter.Downloaders
             reporter.SetProgress(0);
             reporter.SetProgressBarState(ProgressBarState.Progress);
 
-            using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+            try
             {
-                Prestarter.SharedHttpClient.Download(url, tempFile, reporter.SetProgress);
+                using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+                {
+                    Prestarter.SharedHttpClient.Download(url, tempFile, reporter.SetProgress);
+                }
+
+                reporter.SetProgressBarState(ProgressBarState.Marqee);
+
+                if (System.IO.Directory.Exists(javaPath))
+                {
+                    reporter.SetStatus(I18n.DeletingOldJavaStatus);
+                    System.IO.Directory.Delete(javaPath, true);
+                }
+
+                reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
+                System.IO.Directory.CreateDirectory(javaPath);
+
+                global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
             }
-
-            reporter.SetProgressBarState(ProgressBarState.Marqee);
-
-            if (System.IO.Directory.Exists(javaPath))
+            finally
             {
-                reporter.SetStatus(I18n.DeletingOldJavaStatus);
-                System.IO.Directory.Delete(javaPath, true);
+                System.IO.File.Delete(tempPath);
             }
-
-            reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
-            System.IO.Directory.CreateDirectory(javaPath);
-
-            global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
-            System.IO.File.Delete(tempPath);
         }
 
         public string GetName()

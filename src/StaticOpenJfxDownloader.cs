@@ -34,19 +34,25 @@ namespace Prestarter.Downloaders
             reporter.SetProgress(0);
             reporter.SetProgressBarState(ProgressBarState.Progress);
 
-            using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
+            try
             {
-                using (System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create())
+                using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
                 {
-                    Prestarter.SharedHttpClient.DownloadWithHash(url, checksum, sha256, tempFile, reporter.SetProgress);
+                    using (System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create())
+                    {
+                        Prestarter.SharedHttpClient.DownloadWithHash(url, checksum, sha256, tempFile, reporter.SetProgress);
+                    }
                 }
+
+                reporter.SetProgressBarState(ProgressBarState.Marqee);
+                reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
+
+                global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
             }
-
-            reporter.SetProgressBarState(ProgressBarState.Marqee);
-            reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
-
-            global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
-            System.IO.File.Delete(tempPath);
+            finally
+            {
+                System.IO.File.Delete(tempPath);
+            }
         }
 
         public string GetName()
