@@ -33,7 +33,7 @@ namespace Prestarter.Downloaders
             {
                 using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
                 {
-                    Prestarter.SharedHttpClient.Download(url, tempFile, reporter.SetProgress);
+                    SharedHttpClient.Download(url, tempFile, reporter.SetProgress);
                 }
 
                 reporter.SetProgressBarState(ProgressBarState.Marqee);
@@ -47,7 +47,7 @@ namespace Prestarter.Downloaders
                 reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
                 System.IO.Directory.CreateDirectory(javaPath);
 
-                global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
+                DownloaderHelper.UnpackZip(tempPath, javaPath, true);
             }
             finally
             {

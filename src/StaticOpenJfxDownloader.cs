@@ -40,14 +40,14 @@ namespace Prestarter.Downloaders
                 {
                     using (System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create())
                     {
-                        Prestarter.SharedHttpClient.DownloadWithHash(url, checksum, sha256, tempFile, reporter.SetProgress);
+                        SharedHttpClient.DownloadWithHash(url, checksum, sha256, tempFile, reporter.SetProgress);
                     }
                 }
 
                 reporter.SetProgressBarState(ProgressBarState.Marqee);
                 reporter.SetStatus(string.Format(I18n.UnpackingStatus, name));
 
-                global::Prestarter.Helpers.DownloaderHelper.UnpackZip(tempPath, javaPath, true);
+                DownloaderHelper.UnpackZip(tempPath, javaPath, true);
             }
             finally
             {
