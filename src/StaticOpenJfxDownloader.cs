@@ -38,7 +38,7 @@ namespace Prestarter.Downloaders
             {
                 using (var tempFile = new System.IO.FileStream(tempPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None))
                 {
-                    using (System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create())
+                    using (var sha256 = System.Security.Cryptography.SHA256.Create())
                     {
                         SharedHttpClient.DownloadWithHash(url, checksum, sha256, tempFile, reporter.SetProgress);
                     }
